@@ -19,7 +19,7 @@ namespace RegisterOpcServer
 
 		string OpcServerWrapperName = "AutobaseOpcDaWrapper.exe";
 		string OpcServerDllName		= "AutobaseOpcServer.dll";
-		string WindowsSystemDir = System.Environment.SystemDirectory;
+		string WindowsSystemDir = System.Environment.SystemDirectory != "" ? System.Environment.SystemDirectory : System.Environment.ExpandEnvironmentVariables("%SystemRoot%\\System32");
 		//Execution Directory
 		string currDir = System.Environment.CurrentDirectory;
 		int regCount = 1;
