@@ -591,7 +591,10 @@ namespace RegisterOpcServer
 							Msg += "\nAutobase OPC Server Module UnRegister Failure.";
 				}
 				progressBar1.Value = 100;
-				MessageBox.Show(Msg, "등록해제 결과");
+				if (IsLangKorean())
+					MessageBox.Show(Msg, "등록해제 결과");
+				else
+					MessageBox.Show(Msg, "UnRegister Result");
 				progressBar1.Value = 0;
 			}
 		}

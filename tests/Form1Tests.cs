@@ -132,9 +132,12 @@ namespace RegisterOpcServer.Tests
 				WaitFor(delegate { return Registered(name); });
 			}
 
-			CollectionAssert.AreEqual(new string[] { "등록해제 결과: \nOpcEnum UnRegister OK." }, Click("button_UnRegister"));
+			CollectionAssert.AreEqual(new string[] { "UnRegister Result: \nOpcEnum UnRegister OK." }, Click("button_UnRegister"));
 			foreach (string name in names)
 				WaitFor(delegate { return !Registered(name); });
+
+			Thread.CurrentThread.CurrentUICulture = new CultureInfo("ko-KR");
+			CollectionAssert.AreEqual(new string[] { "등록해제 결과: \nOpcEnum 등록해제 성공." }, Click("button_UnRegister"));
 		}
 
 		[Test]
@@ -165,7 +168,7 @@ namespace RegisterOpcServer.Tests
 			Assert.AreEqual(Clsid, Registry.ClassesRoot.OpenSubKey("Autobase.OpcServer\\CLSID").GetValue(""));
 			StringAssert.EndsWith("/payload/AutobaseOpcServer.dll", (string)Registry.ClassesRoot.OpenSubKey("CLSID\\" + Clsid + "\\InprocServer32").GetValue("CodeBase"));
 
-			CollectionAssert.AreEqual(new string[] { "등록해제 결과: \nOPC Server Wrapper DCOM Module UnRegister OK.\nAutobase OPC Server Module UnRegister OK." }, Click("button_UnRegister"));
+			CollectionAssert.AreEqual(new string[] { "UnRegister Result: \nOPC Server Wrapper DCOM Module UnRegister OK.\nAutobase OPC Server Module UnRegister OK." }, Click("button_UnRegister"));
 			WaitFor(delegate { return !Registered("AutobaseOpcDaWrapper.exe"); });
 			Assert.IsNull(Registry.ClassesRoot.OpenSubKey("Autobase.OpcServer"));
 			Assert.IsNull(Registry.ClassesRoot.OpenSubKey("CLSID\\" + Clsid));
