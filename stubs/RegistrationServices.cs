@@ -34,7 +34,7 @@ namespace System.Runtime.InteropServices
 			Type[] types = GetRegistrableTypesInAssembly(assembly);
 			foreach (Type type in types)
 			{
-				string clsid = type.GUID.ToString("B").ToUpper();
+				string clsid = ClsidOf(type);
 				using (RegistryKey key = Registry.ClassesRoot.CreateSubKey(GetProgIdForType(type) + "\\CLSID"))
 					key.SetValue("", clsid);
 				using (RegistryKey key = Registry.ClassesRoot.CreateSubKey("CLSID\\" + clsid + "\\InprocServer32"))
@@ -54,9 +54,15 @@ namespace System.Runtime.InteropServices
 			foreach (Type type in types)
 			{
 				Registry.ClassesRoot.DeleteSubKeyTree(GetProgIdForType(type), false);
-				Registry.ClassesRoot.DeleteSubKeyTree("CLSID\\" + type.GUID.ToString("B").ToUpper(), false);
+				Registry.ClassesRoot.DeleteSubKeyTree("CLSID\\" + ClsidOf(type), false);
 			}
 			return types.Length > 0;
+		}
+
+		// The key name of a class under CLSID, the same for registering and unregistering it.
+		static string ClsidOf(Type type)
+		{
+			return type.GUID.ToString("B").ToUpper();
 		}
 
 		// A class is COM-visible unless ComVisible(false) stands on it, or on its assembly and not overridden on it.
